@@ -22,13 +22,13 @@ public class ButtonPlayClick : MonoBehaviour {
         else if (this.gameObject.name == "ButtonExit")
             Application.Quit();
         else if (this.gameObject.name == "ButtonResume")
-            HideMenu();
+            GameObject.Find("ButtonPlay").GetComponent<ButtonPlayClick>().HideMenu();
     }
 
     public void HideMenu()
     {
-        // savedTimeScale is only captured in ShowMenu, so this restores whatever scale was active
-        // when the menu last opened.
+        // savedTimeScale is only captured in ShowMenu, which is always called on ButtonPlay's, so
+        // ButtonResume hides the menu through ButtonPlay's too and restores the scale it saved.
         Time.timeScale = savedTimeScale;
 
         GameObject[] gObjects = GameObject.FindGameObjectsWithTag("MenuElement");
