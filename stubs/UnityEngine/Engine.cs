@@ -150,8 +150,7 @@ namespace UnityEngine {
 					continue;
 				destroyAt.Remove(d);
 				d.obj.destroyed = true;
-				GameObject g = d.obj as GameObject;
-				if (g != null && scene.Remove(g))
+				if (d.obj is GameObject g && scene.Remove(g))
 					g.components.ForEach(c => c.destroyed = true);
 			}
 			Input.touches = new Touch[0];
