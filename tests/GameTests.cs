@@ -33,6 +33,12 @@ public class GameTests {
 			Program.Run(command);
 	}
 
+	// Frames until done, for 30 s at the most.
+	static void Until(System.Func<bool> done) {
+		for (int frames = 0; !done() && frames < 1800; frames++)
+			Play("wait 0");
+	}
+
 	static string Text(string name) {
 		return GameObject.Find(name).GetComponent<TextMesh>().text;
 	}
@@ -62,12 +68,10 @@ public class GameTests {
 
 	// A quick swipe from the base at the can near the top of its flight; returns in the frame it is hit.
 	static void Hit(GameObject can) {
-		while (can.rigidbody.velocity.y > 3.3f)
-			Play("wait 0");
+		Until(() => can.rigidbody.velocity.y <= 3.3f);
 		Vector3 p = OnScreen(can.transform.position + new Vector3(0, 1, 0));
 		Play("touch began 240 100", "touch ended " + (int)p.x + " " + (int)p.y);
-		while (can != null)
-			Play("wait 0");
+		Until(() => can == null);
 	}
 
 	[Fact]
@@ -115,17 +119,18 @@ public class GameTests {
 		Play("wait 5");
 		Assert.Empty(Tagged("Can"));
 		Play("click ButtonPlay");
+		float last = ShootCan.lastTime;
 		List<(float time, float x)> launches = new List<(float, float)>();
-		while (launches.Count < 4) {
-			GameObject[] before = Tagged("Can");
-			Play("wait 0");
-			launches.AddRange(Tagged("Can").Except(before).Select(c => (Time.time, c.transform.position.x)));
-		}
+		Until(() => {
+			if (ShootCan.lastTime != last)
+				launches.Add((last = ShootCan.lastTime, Tagged("Can").Last().transform.position.x));
+			return launches.Count == 8;
+		});
 		for (int i = 1; i < launches.Count; i++) {
 			Assert.NotEqual(launches[i - 1].x, launches[i].x);
 			Assert.InRange(launches[i].time - launches[i - 1].time, 2.5f, 2.52f);
 		}
-		Assert.Contains(Engine.objects, g => g.name == "ShootGlow(Clone)" && g.transform.position.x == launches[3].x);
+		Assert.Contains(Engine.objects, g => g.name == "ShootGlow(Clone)" && g.transform.position.x == launches[7].x);
 	}
 
 	[Fact]
@@ -140,8 +145,7 @@ public class GameTests {
 		Play("touch ended 240 600");
 		Assert.Equal(70f, ball.rigidbody.velocity.z);
 		Assert.Equal(2, Tagged("Player").Length);
-		while (ball.transform.position.z < 0)
-			Play("wait 0");
+		Until(() => ball.transform.position.z >= 0);
 		Vector3 p = OnScreen(ball.transform.position + new Vector3(0, 1, 0));
 		Assert.InRange(p.x, 235, 245);
 		Assert.InRange(p.y, 585, 615);
@@ -205,13 +209,13 @@ public class GameTests {
 	[Fact]
 	public void Miss_AFallenCanResetsTheMultiplierAFallenBallIsReplaced() {
 		Play("click ButtonPlay", "wait 0.2");
-		GameObject ball = Tagged("Player").Single();
+		GameObject ball = Tagged("Player").Single(), can = Launch(Shoot().can, 0);
 		ScoreManager.Multi = 4;
 		Play("touch began 479 100", "wait 2");
 		Assert.True(ball == null);
 		Assert.Single(Tagged("Player"));
 		Assert.Equal(4, ScoreManager.Multi);
-		Play("wait 5");
+		Until(() => can == null);
 		Assert.Equal(1, ScoreManager.Multi);
 	}
 
@@ -258,8 +262,7 @@ public class GameTests {
 			Play("click ButtonPlay");
 			ScoreManager.Multi = multi;
 			float start = ShootCan.lastTime;
-			while (Tagged("Can").Length == 0)
-				Play("wait 0");
+			Until(() => Tagged("Can").Length > 0);
 			Assert.InRange(ShootCan.lastTime - start, period, period + 0.02f);
 		}
 	}
