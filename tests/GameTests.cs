@@ -245,9 +245,10 @@ public class GameTests {
 	[Fact]
 	public void Multiplier_CapsAtX8InTheScore12InTheCountAndX8OnScreen() {
 		Play("click ButtonPlay");
-		ScoreManager.Multi = 12;
 		GameObject can = Launch(Shoot().can, 0);
 		can.GetComponent<CanBehavior>().PointValue = 5;
+		Until(() => can.rigidbody.velocity.y <= 5);
+		ScoreManager.Multi = 12;
 		Hit(can);
 		Play("wait 0.1");
 		Assert.Equal(new[] { 40, 12 }, new[] { ScoreManager.Score, ScoreManager.Multi });
