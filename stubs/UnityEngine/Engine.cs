@@ -186,6 +186,7 @@ namespace UnityEngine {
 		// has no body; spheres that begin to overlap are told so on both sides.
 		static void Physics(float dt) {
 			GameObject[] all = objects;
+			BoxCollider[] floors = all.Select(g => g.GetComponent<BoxCollider>()).Where(b => b != null && b.enabled && b.rigidbody == null).ToArray();
 			foreach (GameObject g in all) {
 				Rigidbody body = g.rigidbody;
 				if (body == null)
@@ -193,11 +194,10 @@ namespace UnityEngine {
 				body.velocity = (body.velocity + gravity * dt) * (1 / (1 + body.drag * dt));
 				g.transform.position = g.transform.position + body.velocity * dt;
 				SphereCollider sphere = g.GetComponent<SphereCollider>();
-				foreach (GameObject b in all) {
-					BoxCollider box = b.GetComponent<BoxCollider>();
-					if (sphere == null || box == null || !box.enabled || b.rigidbody != null)
-						continue;
-					Vector3 p = g.transform.position, c = b.transform.position;
+				if (sphere == null)
+					continue;
+				foreach (BoxCollider box in floors) {
+					Vector3 p = g.transform.position, c = box.transform.position;
 					float top = c.y + box.size.y / 2;
 					if (System.Math.Abs(p.x - c.x) <= box.size.x / 2 && System.Math.Abs(p.z - c.z) <= box.size.z / 2 && p.y > c.y && p.y - sphere.radius < top) {
 						g.transform.position = new Vector3(p.x, top + sphere.radius, p.z);
