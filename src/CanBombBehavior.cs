@@ -56,11 +56,14 @@ public class CanBombBehavior : MonoBehaviour {
 		Destroy(this.gameObject);
 
 		// Every can tagged "Can" scores its own PointValue and raises the multiplier once. Names
-		// that match no branch are skipped.
+		// that match no branch are skipped. A swept can is untagged, so a chained bomb's sweep
+		// doesn't take it again, and one that sweep took is skipped here.
 		GameObject[] cans = GameObject.FindGameObjectsWithTag("Can");
 		foreach (GameObject can in cans)
 		{
-
+			if (can.tag != "Can")
+				continue;
+			can.tag = "Untagged";
 			if (can.name.Contains("CanNormal"))
 				can.GetComponent<CanBehavior>().SelfDestroy();
 			else if (can.name.Contains("CanSlow"))
@@ -96,7 +99,10 @@ public class CanBombBehavior : MonoBehaviour {
 		GameObject[] cans = GameObject.FindGameObjectsWithTag("Can");
 		foreach (GameObject can in cans)
 		{
-			// With no CanBomb branch here, a chain stops after one more bomb.
+			// With no CanBomb branch here, a chain stops after one more bomb; other bombs keep their
+			// tag for the first bomb's loop.
+			if (!can.name.Contains("CanBomb"))
+				can.tag = "Untagged";
 			if (can.name.Contains("CanNormal"))
 				can.GetComponent<CanBehavior>().SelfDestroy();
 			else if (can.name.Contains("CanSlow"))

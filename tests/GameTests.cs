@@ -195,14 +195,15 @@ public class GameTests {
 		Assert.Equal(1.1f, Time.timeScale);
 	}
 
-	// Destroy waits for the frame's end, so the second bomb's sweep finds the normal cans again.
+	// Destroy waits for the frame's end, yet a can the first sweep took doesn't score again in the
+	// second bomb's sweep, nor the other way round.
 	[Fact]
-	public void BombCan_SweepsEveryCanAndAnotherBombSweepsOnce() {
+	public void BombCan_SweepsEveryCanOnceAndAnotherBombSweepsTheRest() {
 		Play("click ButtonPlay");
 		GameObject[] cans = { Launch(Shoot().canBomb, 0), Launch(Shoot().can, -6), Launch(Shoot().canBomb, 6), Launch(Shoot().can, 3) };
 		Hit(cans[0]);
 		Assert.Equal(new[] { "Pow", "Super" }, Labels());
-		Assert.Equal(new[] { 10 + 2 + 30 + 4 + 5 + 6, 7 }, new[] { ScoreManager.Score, ScoreManager.Multi });
+		Assert.Equal(new[] { 10 + 2 + 30 + 4, 5 }, new[] { ScoreManager.Score, ScoreManager.Multi });
 		Assert.All(cans, c => Assert.True(c == null));
 	}
 
