@@ -21,10 +21,12 @@ public class GameMaster : MonoBehaviour {
 	private float SlowPhase2;
 	public bool OnSlow = false;
 	private int SlowPhaseStep;
+	private float NormalFixedDeltaTime;
 
 	// Use this for initialization
 	void Start () {
 		Time.timeScale = 0;
+		NormalFixedDeltaTime = Time.fixedDeltaTime;
 	}
 
 	void OnGUI() {
@@ -93,12 +95,13 @@ public class GameMaster : MonoBehaviour {
 			if(SlowPhaseStep == 1 && (Time.time > (SlowPhase1 + SlowPhaseDelta1))) {
 				SlowPhaseStep = 2;
 				Time.timeScale = 0.07f;
-				Time.fixedDeltaTime = Time.fixedDeltaTime / 14;
+				// Set from the normal step, so a slow can hit in this step doesn't divide it twice.
+				Time.fixedDeltaTime = NormalFixedDeltaTime / 14;
 				SlowPhase2 = Time.time;
 			} else if(SlowPhaseStep == 2 && (Time.time > (SlowPhase2 + SlowPhaseDelta2))) {
 				OnSlow = false;
 				Time.timeScale = GameMaster.GameScaleTime;
-				Time.fixedDeltaTime = Time.fixedDeltaTime * 14;
+				Time.fixedDeltaTime = NormalFixedDeltaTime;
 			}
 		}
 		

@@ -193,6 +193,14 @@ public class GameTests {
 		Assert.Equal(0.07f, Time.timeScale);
 		Play("wait 0.3");
 		Assert.Equal(1.1f, Time.timeScale);
+		// A slow can that meets the ball while the game runs slow starts the phase again; the fixed
+		// step still comes back to its own value.
+		Hit(Launch(Shoot().canSlow, 0));
+		Play("wait 0.55");
+		Object.Instantiate(Shoot().canSlow, Tagged("Player").Last().transform.position, new Quaternion());
+		Play("wait 11");
+		Assert.Equal(1.1f, Time.timeScale);
+		Assert.Equal(0.02f, Time.fixedDeltaTime, 6);
 	}
 
 	// Destroy waits for the frame's end, yet a can the first sweep took doesn't score again in the
