@@ -21,6 +21,13 @@ public class ScoreManager : MonoBehaviour {
 			PlayerPrefs.Save();
 		}
 	}
+
+	// A phone may kill a paused app without OnApplicationQuit, so the best is saved here too.
+	void OnApplicationPause(bool pauseStatus) {
+		if(pauseStatus) {
+			OnApplicationQuit();
+		}
+	}
 	
 	void FixedUpdate () {
 		txtScore.text = Score.ToString();

@@ -249,6 +249,13 @@ public class GameTests {
 		Fresh();
 		Play("click ButtonPlay", "wait 0.1");
 		Assert.Equal("Best: 1", Text("txtBest"));
+		// A phone kills a paused app with no quit: the best is saved when the app is sent away.
+		Hit(Launch(Shoot().can, 0));
+		Hit(Launch(Shoot().can, 0));
+		Play("pause");
+		Fresh();
+		Play("click ButtonPlay", "wait 0.1");
+		Assert.Equal("Best: 3", Text("txtBest"));
 	}
 
 	[Fact]
