@@ -115,7 +115,9 @@ public class GameMaster : MonoBehaviour {
 	}
 
 	void OnApplicationPause(bool pauseStatus) {
-		if(pauseStatus) {
+		// As with Escape and the pause button, only a running game shows the menu, so a menu that is
+		// up already keeps the time scale it saved.
+		if(pauseStatus && Time.timeScale > 0) {
 			GameObject.Find("ButtonPlay").GetComponent<ButtonPlayClick>().ShowMenu();		
 		}
 	}

@@ -110,6 +110,8 @@ public class GameTests {
 		Assert.Equal(1.1f, Time.timeScale);
 		Play("pause");
 		Assert.Equal(0f, Time.timeScale);
+		// Sent away again while the menu is up, the round still goes on after Resume.
+		Play("unpause", "pause");
 		Play("click ButtonResume", "click ButtonPlay", "wait 1");
 		Assert.Equal("58", Text("txtTime"));
 	}
