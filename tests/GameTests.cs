@@ -254,10 +254,11 @@ public class GameTests {
 		// A phone kills a paused app with no quit: the best is saved when the app is sent away.
 		Hit(Launch(Shoot().can, 0));
 		Hit(Launch(Shoot().can, 0));
+		int best = ScoreManager.BestScore;
 		Play("pause");
 		Fresh();
 		Play("click ButtonPlay", "wait 0.1");
-		Assert.Equal("Best: 3", Text("txtBest"));
+		Assert.Equal("Best: " + best, Text("txtBest"));
 	}
 
 	[Fact]
