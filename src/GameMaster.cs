@@ -101,7 +101,7 @@ public class GameMaster : MonoBehaviour {
 			} else if(SlowPhaseStep == 2 && (Time.time > (SlowPhase2 + SlowPhaseDelta2))) {
 				OnSlow = false;
 				Time.timeScale = GameMaster.GameScaleTime;
-				Time.fixedDeltaTime = NormalFixedDeltaTime;
+				Time.fixedDeltaTime = Time.fixedDeltaTime * 14;
 			}
 		}
 		
