@@ -44,11 +44,11 @@ public class Throw : MonoBehaviour {
 					if (touch_y <= baseThrowY) {
 						time_click = Time.time;
 						touched = true;
-						Ray ray04 = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
-						float distance = 0;
-						if (frontPlane.Raycast (ray04, out distance)) {
-							Vector3 tt = ray04.GetPoint (distance);
-							curBall.transform.position = new Vector3 (tt.x, curBall.transform.position.y, curBall.transform.position.z);
+						Ray ray = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
+						float rayDistance = 0;
+						if (frontPlane.Raycast (ray, out rayDistance)) {
+							Vector3 touchPoint = ray.GetPoint (rayDistance);
+							curBall.transform.position = new Vector3 (touchPoint.x, curBall.transform.position.y, curBall.transform.position.z);
 							curBall.rigidbody.velocity = new Vector3 (0, 0, 0);
 						}
 					}
@@ -57,11 +57,11 @@ public class Throw : MonoBehaviour {
 					float touch_y = theTouch.position.y;
 					if (touch_y <= baseThrowY) {
 						time_click = Time.time;
-						Ray ray04 = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
-						float distance = 0;
-						if (frontPlane.Raycast (ray04, out distance)) {
-							Vector3 tt = ray04.GetPoint (distance);
-							curBall.transform.position = new Vector3 (tt.x, curBall.transform.position.y, curBall.transform.position.z);
+						Ray ray = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
+						float rayDistance = 0;
+						if (frontPlane.Raycast (ray, out rayDistance)) {
+							Vector3 touchPoint = ray.GetPoint (rayDistance);
+							curBall.transform.position = new Vector3 (touchPoint.x, curBall.transform.position.y, curBall.transform.position.z);
 							curBall.rigidbody.velocity = new Vector3 (0, 0, 0);
 						}
 					}
@@ -70,8 +70,8 @@ public class Throw : MonoBehaviour {
 						float touch_x = theTouch.position.x;
 						float touch_y = theTouch.position.y;
 						if (touch_y > baseThrowY) {
-							Ray ray04 = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
-							float distance = 0;
+							Ray ray = camera.ScreenPointToRay (new Vector3 (touch_x, touch_y, 0));
+							float rayDistance = 0;
 							float clickDuration = Time.time - time_click;
 							float throwSpeed = 0;
 							if (clickDuration < 0.25f) {
@@ -81,8 +81,8 @@ public class Throw : MonoBehaviour {
 							} else {
 								throwSpeed = Mathf.Lerp(70f, G, (clickDuration - 0.25f) / 0.75f);
 							}
-							if (basePlane.Raycast (ray04, out distance)) {
-								Vector3 pointThrow = ray04.GetPoint (distance);
+							if (basePlane.Raycast (ray, out rayDistance)) {
+								Vector3 pointThrow = ray.GetPoint (rayDistance);
 								float flightTime = this.distance / throwSpeed;
 								float vx = (pointThrow.x - curBall.transform.position.x) / flightTime;
 								float vy = (pointThrow.y - (curBall.transform.position.y + 1)) / flightTime + G * flightTime / 2;
