@@ -48,26 +48,26 @@ public class CanBehavior : MonoBehaviour {
 		ScoreManager.AddMulti();
 		contact.otherCollider.rigidbody.AddExplosionForce(2000, contact.thisCollider.transform.position, 3);
 
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
-		Destroy(testShineGlow, 2);
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		Destroy(cloneGlow, 2);
 
 		// Only cans worth more than 1 show a label; the extra cans from a slow can are worth 5 and
 		// show "+5".
 		if (PointValue > 1)
 		{
-			TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-			testPoint.text = "+" + this.PointValue;
-			Destroy(testPoint.gameObject, 2);
+			TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+			cloneTxt.text = "+" + this.PointValue;
+			Destroy(cloneTxt.gameObject, 2);
 		}
 
 		// Time cans use this class too and are recognised by name. Contains still matches once
 		// Unity adds "(Clone)" to the name.
 		if (this.gameObject.name.Contains("CanTime"))
 		{
-			TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-			testPoint.text = "+5sec";
+			TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+			cloneTxt.text = "+5sec";
 			GameMaster.TimeGame += 5;
-			Destroy(testPoint.gameObject, 2);
+			Destroy(cloneTxt.gameObject, 2);
 		}
 
 		// Every can adds 1 second, so a time can adds 6 in total.
@@ -81,22 +81,22 @@ public class CanBehavior : MonoBehaviour {
 		ScoreManager.AddScore(PointValue);
 		ScoreManager.AddMulti();
 
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
-		Destroy(testShineGlow, 2);
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		Destroy(cloneGlow, 2);
 		
 		if (PointValue > 1)
 		{
-			TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-			testPoint.text = "+" + this.PointValue;
-			Destroy(testPoint.gameObject, 2);
+			TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+			cloneTxt.text = "+" + this.PointValue;
+			Destroy(cloneTxt.gameObject, 2);
 		}
 		
 		if (this.gameObject.name.Contains("CanTime"))
 		{
-			TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-			testPoint.text = "+5sec";
+			TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+			cloneTxt.text = "+5sec";
 			GameMaster.TimeGame += 5;
-			Destroy(testPoint.gameObject, 2);
+			Destroy(cloneTxt.gameObject, 2);
 		}
 		
 		GameMaster.TimeGame += 1;

@@ -41,13 +41,13 @@ public class CanBombBehavior : MonoBehaviour {
 		ScoreManager.AddMulti();
 		contact.otherCollider.rigidbody.AddExplosionForce(2000, contact.thisCollider.transform.position, 3);
 		
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
 		// The bomb's glow lasts 10 s against 2 s for other cans.
-		Destroy(testShineGlow, 10);
+		Destroy(cloneGlow, 10);
 
-		TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-		testPoint.text = "Pow";
-		Destroy(testPoint.gameObject, 2);
+		TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+		cloneTxt.text = "Pow";
+		Destroy(cloneTxt.gameObject, 2);
 		
 		GameMaster.TimeGame += 1;
 		
@@ -85,12 +85,12 @@ public class CanBombBehavior : MonoBehaviour {
 		ScoreManager.AddScore(PointValue);
 		ScoreManager.AddMulti();
 		
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
-		Destroy(testShineGlow, 10);
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		Destroy(cloneGlow, 10);
 		
-		TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-		testPoint.text = "Super";
-		Destroy(testPoint.gameObject, 2);
+		TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+		cloneTxt.text = "Super";
+		Destroy(cloneTxt.gameObject, 2);
 		
 		GameMaster.TimeGame += 1;
 		

@@ -50,12 +50,12 @@ public class CanSlowBehavior : MonoBehaviour {
 		ScoreManager.AddMulti();
 		contact.otherCollider.rigidbody.AddExplosionForce(2000, contact.thisCollider.transform.position, 3);
 		
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
-		Destroy(testShineGlow, 2);
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		Destroy(cloneGlow, 2);
 		
-		TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-		testPoint.text = "Slow";
-		Destroy(testPoint.gameObject, 2);
+		TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+		cloneTxt.text = "Slow";
+		Destroy(cloneTxt.gameObject, 2);
 
 		GameObject.Find("_GM").GetComponent<GameMaster>().MakeSlow();
 		// lastTime is static, so this write is shared with every ShootCan.
@@ -107,12 +107,12 @@ public class CanSlowBehavior : MonoBehaviour {
 		ScoreManager.AddScore(PointValue);
 		ScoreManager.AddMulti();
 		
-		GameObject testShineGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
-		Destroy(testShineGlow, 2);
+		GameObject cloneGlow = Instantiate(shineGlow, this.transform.position, this.transform.rotation) as GameObject;
+		Destroy(cloneGlow, 2);
 		
-		TextMesh testPoint = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
-		testPoint.text = "Slow";
-		Destroy(testPoint.gameObject, 2);
+		TextMesh cloneTxt = Instantiate(txtPoint, this.transform.position, new Quaternion(0, 0, 0, 0)) as TextMesh;
+		cloneTxt.text = "Slow";
+		Destroy(cloneTxt.gameObject, 2);
 		
 		GameObject.Find("_GM").GetComponent<GameMaster>().MakeSlow();
 		ShootCan.lastTime = Time.time;

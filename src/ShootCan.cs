@@ -74,8 +74,8 @@ public class ShootCan : MonoBehaviour {
 				clone.rigidbody.velocity = new Vector3(0,Random.Range(31,35), 0);
 				clone.rigidbody.AddTorque(new Vector3(Random.Range(-200,100), Random.Range(-200,200), Random.Range(-400,400)));
 				
-				GameObject clone2 = Instantiate(shootGlow, shooterTransform.position, shooterTransform.rotation) as GameObject;
-				Destroy(clone2, 3);
+				GameObject cloneGlow = Instantiate(shootGlow, shooterTransform.position, shooterTransform.rotation) as GameObject;
+				Destroy(cloneGlow, 3);
 			}
 		}
 	}
